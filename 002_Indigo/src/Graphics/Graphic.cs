@@ -16,6 +16,7 @@ namespace Indigo.Graphics
 		public float Y = 0;
 		public float ScrollX = 1;
 		public float ScrollY = 1;
+		public bool Visible = true;
 
         protected RenderJob Job;
 
@@ -29,6 +30,24 @@ namespace Indigo.Graphics
         {
             get { return Job.Shader; }
             set { Job.Shader = value; }
+        }
+
+        /// <summary>
+        /// Draws at the owner's position; a graphic with nothing to draw does nothing.
+        /// </summary>
+        public virtual void Render(float x, float y, Camera camera)
+        {
+        }
+
+        /// <summary>
+        /// Hands the job to the screen, placed at the owner's position plus this graphic's.
+        /// </summary>
+        protected void SubmitJob(float x, float y, Camera camera)
+        {
+            Job.DelegateRender(x, y, camera);
+            Job.Relative = Relative;
+            Job.SetCommonModifiers(this);
+            FP.Screen.SubmitRenderJob(Job);
         }
 
         /// <summary>

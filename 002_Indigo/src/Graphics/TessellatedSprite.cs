@@ -20,12 +20,12 @@ namespace Indigo.Graphics {
 		/// <summary>
 		/// These forward to the render job, so they act on the whole tiled mesh.
 		/// </summary>
-		public float Angle { get { return ct.Angle; } set { ct.Angle = value; } }
-		public float Scale { get { return ct.Scale; } set { ct.Scale = value; } }
-		public float ScaleX { get { return ct.ScaleX; } set { ct.ScaleX = value; } }
-		public float ScaleY { get { return ct.ScaleY; } set { ct.ScaleY = value; } }
-		public float OriginX { get { return ct.OriginX; } set { ct.OriginX = value; } }
-		public float OriginY { get { return ct.OriginY; } set { ct.OriginY = value; } }
+		public float Angle { get { return Job.Angle; } set { Job.Angle = value; } }
+		public float Scale { get { return Job.Scale; } set { Job.Scale = value; } }
+		public float ScaleX { get { return Job.ScaleX; } set { Job.ScaleX = value; } }
+		public float ScaleY { get { return Job.ScaleY; } set { Job.ScaleY = value; } }
+		public float OriginX { get { return Job.OriginX; } set { Job.OriginX = value; } }
+		public float OriginY { get { return Job.OriginY; } set { Job.OriginY = value; } }
 
 		public TessellatedSprite(Texture texture, int resX = 10, int resY = 10) {
 			Width = texture.Width;
@@ -38,9 +38,9 @@ namespace Indigo.Graphics {
 
 			vertexArray = new VertexArray(texture, VertexArray.Primitives.Triangles, TotalX * TotalY * 3);
 
-			ct = vertexArray.RenderJob;
+			LinkRenderJob(vertexArray);
 
-			ct.Texture = texture;
+			Job.Texture = texture;
 
 			UpdateGeometry();
 
@@ -76,12 +76,12 @@ namespace Indigo.Graphics {
 
 		public override void Render(float x, float y, Camera camera) {
 			base.Render(x, y, camera);
-			ct.DelegateRender(x, y, camera);
+			Job.DelegateRender(x, y, camera);
 
-			ct.Relative = Relative;
-			ct.SetCommonModifiers(this);
+			Job.Relative = Relative;
+			Job.SetCommonModifiers(this);
 
-			FP.Screen.SubmitRenderJob(ct);
+			FP.Screen.SubmitRenderJob(Job);
 		}
 
 		/// <summary>

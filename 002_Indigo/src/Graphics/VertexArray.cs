@@ -62,7 +62,12 @@ namespace Indigo.Graphics {
 			}
 		}
 
-		public RenderJob RenderJob { get { return ct; } }
+		public RenderJob RenderJob { get { return Job; } }
+
+		public override void Render(float x, float y, Core.Camera camera) {
+			base.Render(x, y, camera);
+			SubmitJob(x, y, camera);
+		}
 
 		/// <summary>
 		/// Values mirror SFML's PrimitiveType one to one; keep them in step.

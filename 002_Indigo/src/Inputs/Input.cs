@@ -23,6 +23,16 @@ namespace Indigo.Inputs {
 			State = InputState.Up;
 		}
 
+		/// <summary>
+		/// Steps the state once a frame from whether the input is held: Up, Pressed, Down,
+		/// Released, Up.
+		/// </summary>
+		internal void Update(bool isDown) {
+			bool wasDown = State == InputState.Pressed || State == InputState.Down;
+			if (isDown) State = wasDown ? InputState.Down : InputState.Pressed;
+			else State = wasDown ? InputState.Released : InputState.Up;
+		}
+
 		internal enum InputState {
 			Pressed = 0,
 			Down = 1,

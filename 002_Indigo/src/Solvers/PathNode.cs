@@ -8,7 +8,7 @@ namespace Indigo.Solvers
     /// Nodes compare equal by coordinates, not by reference, so two separate instances at the same
     /// X and Y count as the same node everywhere, including as keys in Connections.
     /// </summary>
-    public class PathNode : PriorityQueueNode
+    public class PathNode : FastPriorityQueueNode
     {
         /// <summary>
         ///     Contains the connections from this PathNode.
