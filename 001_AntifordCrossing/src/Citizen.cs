@@ -4,7 +4,6 @@ using System.Linq;
 using Indigo;
 using System.IO;
 using Indigo.Solvers;
-using Indigo.FileFormats;
 using Indigo.Core;
 using Indigo.Utils;
 using Indigo.Graphics;

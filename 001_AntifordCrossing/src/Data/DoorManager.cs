@@ -1,5 +1,4 @@
 using Indigo;
-using Indigo.FileFormats;
 using Indigo.Core;
 
 namespace Antiford_Crossing.Data

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using Indigo;
-using Indigo.FileFormats;
 using Indigo.Core;
 using Indigo.Solvers;
 using Indigo.Solvers.PathGraphs;
