@@ -12,7 +12,7 @@ namespace Indigo
     public class Engine
     {
         internal RenderWindow Window;
-        private Stopwatch clock = new Stopwatch();
+        private Stopwatch clock = Stopwatch.StartNew();
 
         public Engine(int width, int height, float frameRate)
         {
@@ -36,7 +36,6 @@ namespace Indigo
         /// </summary>
         public void Run()
         {
-            clock.Start();
             while (Window.IsOpen)
                 Step();
         }
