@@ -42,7 +42,7 @@ namespace Indigo.Components.UI
         public event Event.Handler<KeyboardEvent> OnKeyReleased;
 
         /// Mouse state, used internally.
-        internal MouseState MouseState;
+        internal MouseState MouseState = new MouseState();
         /// For lists
         internal UIObject Next;
         /// <summary>
