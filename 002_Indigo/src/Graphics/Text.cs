@@ -8,7 +8,7 @@ namespace Indigo.Graphics
     /// </summary>
     public class Text : Graphic
     {
-        public static Font DefaultFont;
+        public static Font DefaultFont = Library.DefaultFont;
 
         private SFML.Graphics.Text text;
 
