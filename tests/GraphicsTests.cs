@@ -32,6 +32,13 @@ public class GraphicsTests
     }
 
     [Fact]
+    public void TessellatedSpriteDrawsItsTextureOverItsTiles()
+    {
+        var s = Shot(With(new TessellatedSprite(Sheet(2, 1, 15)) { X = 500, Y = 250 })); // red | green, 30 x 15
+        Assert.Equal("RGK", string.Concat(Px(s, 505, 255), Px(s, 525, 262), Px(s, 532, 255)));
+    }
+
+    [Fact]
     public void SpritemapsPlayInGraphiclistsAndDesireDisplayShowsKnownGoods()
     {
         var sprite = new Spritemap(Sheet(3, 1, 4), 4, 4) { X = 5 };
