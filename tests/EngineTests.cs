@@ -134,6 +134,26 @@ public class EngineTests
     }
 
     [Fact]
+    public void LibraryFindsAndCachesContentOnItsPaths()
+    {
+        var dir = Directory.CreateTempSubdirectory().FullName;
+        Directory.CreateDirectory(dir + "/sub/in");
+        File.WriteAllText(dir + "/sub/a.xml", "<a/>");
+        var wav = new BinaryWriter(File.Create(dir + "/sub/s.wav")); // 8-bit mono PCM, 800 samples
+        wav.Write("RIFF"u8); wav.Write(836); wav.Write("WAVEfmt "u8); wav.Write(16); wav.Write((short)1); wav.Write((short)1);
+        wav.Write(8000); wav.Write(8000); wav.Write((short)1); wav.Write((short)8); wav.Write("data"u8); wav.Write(800); wav.Write(new byte[800]);
+        wav.Close();
+        Library.AddPath(dir);
+        Assert.True(Library.FileExists("sub/a.xml") && !Library.FileExists("sub/b.xml"));
+        Assert.Equal(new[] { dir + "/sub/in" }, Library.GetFolders("sub"));
+        Assert.Equal(new[] { dir + "/sub/a.xml" }, Library.GetFilenames("sub", "*.xml"));
+        Assert.Same(Library.GetXml("sub/a.xml"), Library.GetXml("sub/a.xml"));
+        Assert.Equal("<a/>", Library.GetText("sub/a.xml"));
+        Assert.Same(Library.GetSoundBuffer("sub/s.wav"), Library.GetSoundBuffer("sub/s.wav"));
+        Assert.NotNull(Library.GetSoundStream("sub/s.wav"));
+    }
+
+    [Fact]
     public void InputsStepOncePerFrame()
     {
         string keys = "";
