@@ -17,6 +17,7 @@ namespace Indigo.Inputs {
 		}
 
 		static Dictionary<string, Key> keys = new Dictionary<string, Key>();
+		static Dictionary<Code, Key> byCode = new Dictionary<Code, Key>();
 		static HashSet<Code> held = new HashSet<Code>();
 		static List<string> frameText = new List<string>(), typed = new List<string>();
 
@@ -29,7 +30,7 @@ namespace Indigo.Inputs {
 
 		static Keyboard() {
 			foreach (Code code in Enum.GetValues(typeof(Code)))
-				if (code != Code.Unknown) keys[code.ToString()] = new Key(code.ToString());
+				if (code != Code.Unknown) keys[code.ToString()] = byCode[code] = new Key(code.ToString());
 			keys["Alt"] = new Key("Alt");
 			W = keys["W"]; S = keys["S"]; A = keys["A"]; D = keys["D"];
 			Up = keys["Up"]; Down = keys["Down"]; Left = keys["Left"]; Right = keys["Right"];
@@ -64,8 +65,8 @@ namespace Indigo.Inputs {
 		}
 
 		internal static void Update() {
-			foreach (Code code in Enum.GetValues(typeof(Code)))
-				if (code != Code.Unknown) keys[code.ToString()].Update(held.Contains(code));
+			foreach (var pair in byCode)
+				pair.Value.Update(held.Contains(pair.Key));
 			Alt.Update(held.Contains(Code.LAlt) || held.Contains(Code.RAlt));
 			frameText.Clear();
 			frameText.AddRange(typed);

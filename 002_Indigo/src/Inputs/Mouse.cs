@@ -16,12 +16,13 @@ namespace Indigo.Inputs {
 		}
 
 		static Dictionary<string, Button> buttons = new Dictionary<string, Button>();
+		static Dictionary<Code, Button> byCode = new Dictionary<Code, Button>();
 		static HashSet<Code> held = new HashSet<Code>();
 		static float x, y, wheel;
 
 		static Mouse() {
 			foreach (Code code in Enum.GetValues(typeof(Code)))
-				buttons[code.ToString()] = new Button(code.ToString());
+				buttons[code.ToString()] = byCode[code] = new Button(code.ToString());
 		}
 
 		public static float ScreenX { get; private set; }
@@ -54,8 +55,8 @@ namespace Indigo.Inputs {
 		}
 
 		internal static void Update() {
-			foreach (Code code in Enum.GetValues(typeof(Code)))
-				buttons[code.ToString()].Update(held.Contains(code));
+			foreach (var pair in byCode)
+				pair.Value.Update(held.Contains(pair.Key));
 			DeltaX = x - ScreenX;
 			DeltaY = y - ScreenY;
 			ScreenX = x;
