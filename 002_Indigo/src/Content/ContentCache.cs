@@ -16,10 +16,18 @@ namespace Indigo.Content
 
         public object Get(string filename)
         {
+            return Get(filename, Load);
+        }
+
+        /// <summary>
+        /// The cached item for the file, made by load on first Get.
+        /// </summary>
+        protected object Get(string filename, Func<string, object> load)
+        {
             Library.GetQualifiedFilename(ref filename);
             object item;
             if (!Items.TryGetValue(filename, out item))
-                Items[filename] = item = Load(filename);
+                Items[filename] = item = load(filename);
             return item;
         }
 

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 
 namespace Indigo.Content.Data
@@ -11,15 +10,12 @@ namespace Indigo.Content.Data
     {
         public TConfig Get<TConfig>(string filename) where TConfig : Config, new()
         {
-            Library.GetQualifiedFilename(ref filename);
-            object item;
-            if (!Items.TryGetValue(filename, out item))
+            return (TConfig)Get(filename, qualified =>
             {
                 var config = new TConfig();
-                Read(config, filename);
-                Items[filename] = item = config;
-            }
-            return (TConfig)item;
+                Read(config, qualified);
+                return config;
+            });
         }
 
         private static void Read(Config config, string filename)
