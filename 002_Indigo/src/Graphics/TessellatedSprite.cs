@@ -76,12 +76,7 @@ namespace Indigo.Graphics {
 
 		public override void Render(float x, float y, Camera camera) {
 			base.Render(x, y, camera);
-			Job.DelegateRender(x, y, camera);
-
-			Job.Relative = Relative;
-			Job.SetCommonModifiers(this);
-
-			FP.Screen.SubmitRenderJob(Job);
+			SubmitJob(x, y, camera);
 		}
 
 		/// <summary>
