@@ -27,10 +27,6 @@ namespace SFML.Audio
             handle = NativeHandle.Loaded(Native.sfMusic_createFromFile(filename), $"music from file \"{filename}\"");
         }
 
-        public void Play() => Native.sfMusic_play(NativeHandle.Live(handle, this));
-
-        public void Stop() => Native.sfMusic_stop(NativeHandle.Live(handle, this));
-
         public void Dispose() => NativeHandle.Release(ref handle, Native.sfMusic_destroy);
     }
 
@@ -45,7 +41,5 @@ namespace SFML.Audio
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfSoundBuffer_destroy(IntPtr soundBuffer);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern IntPtr sfMusic_createFromFile([MarshalAs(Utf8)] string filename);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfMusic_destroy(IntPtr music);
-        [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfMusic_play(IntPtr music);
-        [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfMusic_stop(IntPtr music);
     }
 }

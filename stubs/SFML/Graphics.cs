@@ -24,10 +24,6 @@ namespace SFML.Graphics
 
         public static readonly Color White = new Color(255, 255, 255);
         public static readonly Color Black = new Color(0, 0, 0);
-        public static readonly Color Red = new Color(255, 0, 0);
-        public static readonly Color Green = new Color(0, 255, 0);
-        public static readonly Color Blue = new Color(0, 0, 255);
-        public static readonly Color Transparent = new Color(0, 0, 0, 0);
     }
 
     /// <summary>How vertices are assembled, valued as sfPrimitiveType.</summary>
@@ -113,8 +109,6 @@ namespace SFML.Graphics
                 a.m20 * b.m01 + a.m21 * b.m11 + a.m22 * b.m21,
                 a.m20 * b.m02 + a.m21 * b.m12 + a.m22 * b.m22);
         }
-
-        public Vector2f TransformPoint(float x, float y) => new Vector2f(m00 * x + m01 * y + m02, m10 * x + m11 * y + m12);
     }
 
     /// <summary>Blending factors and equations, laid out as sfBlendMode.</summary>
@@ -145,18 +139,6 @@ namespace SFML.Graphics
 
         /// <summary>Same as Default (so that new RenderStates() draws, unlike an all-zero value).</summary>
         public RenderStates() : this(BlendMode.Alpha, Transform.Identity, null, null)
-        {
-        }
-
-        public RenderStates(Transform transform) : this(BlendMode.Alpha, transform, null, null)
-        {
-        }
-
-        public RenderStates(Texture texture) : this(BlendMode.Alpha, Transform.Identity, texture, null)
-        {
-        }
-
-        public RenderStates(Shader shader) : this(BlendMode.Alpha, Transform.Identity, null, shader)
         {
         }
 
@@ -211,15 +193,7 @@ namespace SFML.Graphics
             vertices = new List<Vertex>((int)reserveCount);
         }
 
-        public PrimitiveType PrimitiveType { get; set; }
-
-        public uint VertexCount => (uint)vertices.Count;
-
-        public Vertex this[uint index]
-        {
-            get => vertices[(int)index];
-            set => vertices[(int)index] = value;
-        }
+        public PrimitiveType PrimitiveType { get; }
 
         public void Clear() => vertices.Clear();
 
@@ -275,8 +249,6 @@ namespace SFML.Graphics
 
         public Vector2u Size => Native.sfTexture_getSize(Handle);
 
-        public Image CopyToImage() => new Image(Native.sfTexture_copyToImage(Handle));
-
         public void Dispose() => NativeHandle.Release(ref handle, Native.sfTexture_destroy);
     }
 
@@ -289,8 +261,6 @@ namespace SFML.Graphics
         {
             this.handle = NativeHandle.Loaded(handle, "image");
         }
-
-        public Vector2u Size => Native.sfImage_getSize(NativeHandle.Live(handle, this));
 
         public Color GetPixel(uint x, uint y) => Native.sfImage_getPixel(NativeHandle.Live(handle, this), x, y);
 
@@ -336,16 +306,13 @@ namespace SFML.Graphics
         private IntPtr handle;
         private string displayedString = "";
         private Font font;
-        private uint characterSize;
-        private Color fillColor = Color.White;
-        private Vector2f position;
 
         public Text(string str, Font font, uint characterSize)
         {
             handle = NativeHandle.Loaded(Native.sfText_create(), "text");
             DisplayedString = str;
             Font = font;
-            CharacterSize = characterSize;
+            Native.sfText_setCharacterSize(Handle, characterSize);
         }
 
         private IntPtr Handle => NativeHandle.Live(handle, this);
@@ -377,24 +344,6 @@ namespace SFML.Graphics
             }
         }
 
-        public uint CharacterSize
-        {
-            get => characterSize;
-            set => Native.sfText_setCharacterSize(Handle, characterSize = value);
-        }
-
-        public Color FillColor
-        {
-            get => fillColor;
-            set => Native.sfText_setFillColor(Handle, fillColor = value);
-        }
-
-        public Vector2f Position
-        {
-            get => position;
-            set => Native.sfText_setPosition(Handle, position = value);
-        }
-
         public void Draw(RenderWindow target, RenderStates states)
         {
             if (font != null)
@@ -422,11 +371,7 @@ namespace SFML.Graphics
 
         internal IntPtr Handle => NativeHandle.Live(handle, this);
 
-        public static bool IsAvailable => Native.sfShader_isAvailable() != 0;
-
         public void SetCurrentTextureParameter(string name) => Native.sfShader_setCurrentTextureUniform(Handle, name);
-
-        public void SetUniform(string name, float x) => Native.sfShader_setFloatUniform(Handle, name, x);
 
         public void Dispose() => NativeHandle.Release(ref handle, Native.sfShader_destroy);
     }
@@ -439,8 +384,6 @@ namespace SFML.Graphics
         public RenderWindow(VideoMode mode, string title) : base(Create(mode, title))
         {
         }
-
-        public Vector2u Size => Native.sfRenderWindow_getSize(Handle);
 
         public void Clear(Color color) => Native.sfRenderWindow_clear(Handle, color);
 
@@ -492,7 +435,6 @@ namespace SFML.Graphics
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfRenderWindow_close(IntPtr window);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern int sfRenderWindow_isOpen(IntPtr window);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern int sfRenderWindow_pollEvent(IntPtr window, out NativeEvent e);
-        [DllImport(Lib, CallingConvention = Cdecl)] public static extern Vector2u sfRenderWindow_getSize(IntPtr window);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfRenderWindow_setKeyRepeatEnabled(IntPtr window, int enabled);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfRenderWindow_setFramerateLimit(IntPtr window, uint limit);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfRenderWindow_display(IntPtr window);
@@ -506,11 +448,9 @@ namespace SFML.Graphics
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern IntPtr sfTexture_createFromFile([MarshalAs(Utf8)] string filename, IntPtr area);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfTexture_destroy(IntPtr texture);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern Vector2u sfTexture_getSize(IntPtr texture);
-        [DllImport(Lib, CallingConvention = Cdecl)] public static extern IntPtr sfTexture_copyToImage(IntPtr texture);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfTexture_updateFromPixels(IntPtr texture, byte* pixels, uint width, uint height, uint x, uint y);
 
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfImage_destroy(IntPtr image);
-        [DllImport(Lib, CallingConvention = Cdecl)] public static extern Vector2u sfImage_getSize(IntPtr image);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern Color sfImage_getPixel(IntPtr image, uint x, uint y);
 
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern IntPtr sfFont_createFromFile([MarshalAs(Utf8)] string filename);
@@ -522,13 +462,9 @@ namespace SFML.Graphics
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfText_setUnicodeString(IntPtr text, uint* utf32);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfText_setFont(IntPtr text, IntPtr font);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfText_setCharacterSize(IntPtr text, uint size);
-        [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfText_setFillColor(IntPtr text, Color color);
-        [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfText_setPosition(IntPtr text, Vector2f position);
 
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern IntPtr sfShader_createFromFile([MarshalAs(Utf8)] string vertex, [MarshalAs(Utf8)] string geometry, [MarshalAs(Utf8)] string fragment);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfShader_destroy(IntPtr shader);
-        [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfShader_setFloatUniform(IntPtr shader, [MarshalAs(Utf8)] string name, float x);
         [DllImport(Lib, CallingConvention = Cdecl)] public static extern void sfShader_setCurrentTextureUniform(IntPtr shader, [MarshalAs(Utf8)] string name);
-        [DllImport(Lib, CallingConvention = Cdecl)] public static extern int sfShader_isAvailable();
     }
 }

@@ -26,13 +26,6 @@ namespace SFML.Window
         public uint X, Y;
     }
 
-    /// <summary>Two ints, laid out as sfVector2i.</summary>
-    [StructLayout(LayoutKind.Sequential)]
-    public struct Vector2i
-    {
-        public int X, Y;
-    }
-
     /// <summary>Window size and pixel depth, laid out as sfVideoMode.</summary>
     [StructLayout(LayoutKind.Sequential)]
     public struct VideoMode
@@ -80,7 +73,6 @@ namespace SFML.Window
     public class KeyEventArgs : EventArgs
     {
         public Keyboard.Key Code;
-        public bool Alt, Control, Shift, System;
     }
 
     /// <summary>Data of a TextEntered event: the typed character as a string.</summary>
@@ -99,14 +91,12 @@ namespace SFML.Window
     public class MouseButtonEventArgs : EventArgs
     {
         public Mouse.Button Button;
-        public int X, Y;
     }
 
     /// <summary>Data of a vertical MouseWheelScrolled event.</summary>
     public class MouseWheelScrollEventArgs : EventArgs
     {
         public float Delta;
-        public int X, Y;
     }
 
     /// <summary>Data of a JoystickConnected / JoystickDisconnected event.</summary>
@@ -123,9 +113,6 @@ namespace SFML.Window
         [FieldOffset(4)] public int Int4;
         [FieldOffset(8)] public int Int8;
         [FieldOffset(8)] public float Float8;
-        [FieldOffset(12)] public int Int12;
-        [FieldOffset(16)] public int Int16;
-        [FieldOffset(20)] public int Int20;
     }
 
     /// <summary>A window that turns CSFML's event queue into C# events; the concrete window is RenderWindow.</summary>
@@ -206,21 +193,18 @@ namespace SFML.Window
                     break;
                 case EvtKeyPressed:
                 case EvtKeyReleased:
-                    var key = new KeyEventArgs
-                    {
-                        Code = (Keyboard.Key)e.Int4, Alt = e.Int8 != 0, Control = e.Int12 != 0, Shift = e.Int16 != 0, System = e.Int20 != 0,
-                    };
+                    var key = new KeyEventArgs { Code = (Keyboard.Key)e.Int4 };
                     (e.Type == EvtKeyPressed ? KeyPressed : KeyReleased)?.Invoke(this, key);
                     break;
                 case EvtMouseWheelScrolled:
                     if (e.Int4 == 0) // sfMouseVerticalWheel
                     {
-                        MouseWheelScrolled?.Invoke(this, new MouseWheelScrollEventArgs { Delta = e.Float8, X = e.Int12, Y = e.Int16 });
+                        MouseWheelScrolled?.Invoke(this, new MouseWheelScrollEventArgs { Delta = e.Float8 });
                     }
                     break;
                 case EvtMouseButtonPressed:
                 case EvtMouseButtonReleased:
-                    var button = new MouseButtonEventArgs { Button = (Mouse.Button)e.Int4, X = e.Int8, Y = e.Int12 };
+                    var button = new MouseButtonEventArgs { Button = (Mouse.Button)e.Int4 };
                     (e.Type == EvtMouseButtonPressed ? MouseButtonPressed : MouseButtonReleased)?.Invoke(this, button);
                     break;
                 case EvtMouseMoved:
