@@ -21,6 +21,7 @@ namespace Tests {
             [Config.Ignore] public int SecretField = 8;
             public Keyboard.Key Jump { get; set; } = Keyboard.Up;
             public Mouse.Button Fire = Mouse.Parse("Right");
+            public int DoubleLives { get { return Lives * 2; } }  // get-only: written, not read
         }
 
         /// <summary>
@@ -103,6 +104,20 @@ namespace Tests {
             Library.Reload();
 
             AssertDefaults(settings);  // edited back out, or unparsable: default again
+        }
+
+        [Fact]
+        public void ValuesAsWrittenAreReadBack() {
+            var file = NewFile();
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "[cfg]\nName = Sir [Bob]\nLives = 123456\nTint = 0xFF\n");
+
+            var settings = Library.GetConfig<Settings>(file);
+
+            Assert.Equal("Sir [Bob]", settings.Name);   // brackets in a value: no section
+            Assert.Equal(123456, settings.Lives);       // six decimal digits: not hex
+            Assert.Equal(0xFF, settings.Tint);          // fewer than six hex digits
+            Assert.Contains("Tint = 0xFF\n", File.ReadAllText(file));
         }
     }
 }

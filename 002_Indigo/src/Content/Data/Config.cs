@@ -100,8 +100,9 @@ namespace Indigo.Content.Data {
             var fields = tThis.GetFields(flags);
             foreach (var prop in props) {
                 // Ignored members are never read, so they keep their constructed value regardless
-                // of file contents.
+                // of file contents; get-only ones cannot be set.
                 if (prop.GetCustomAttributes(typeof (Ignore), true).Length > 0) continue;
+                if (!prop.CanWrite) continue;
                 try {
                     var valueStr = getValueFromName(prop.Name);
                     // Parse returns null for types it has no parser for; such members keep

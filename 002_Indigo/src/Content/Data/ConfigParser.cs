@@ -18,11 +18,10 @@ namespace Indigo.Content.Data {
 
         private static Dictionary<Type, Parser> parsers;
         /// <summary>
-        /// Requires 6 or 8 hex digits, e.g. "0xFF8800" or "#FF8800FF"; the prefix is optional and
-        /// the match is unanchored, so a plain decimal such as "123456" also matches and is read as
-        /// hex 0x123456.
+        /// Requires the "#" or "0x" prefix and then hex digits alone, e.g. "0xFF" or "#FF8800FF", so a
+        /// plain decimal such as "123456" is read as decimal.
         /// </summary>
-        private static Regex HexInt = new Regex(@"(?:#|0x)?((?:[0-9A-Fa-f]{2}){3,4})");
+        private static Regex HexInt = new Regex(@"^(?:#|0x)([0-9A-Fa-f]+)$");
         private static Type tEnum = typeof(Enum);
 
         #endregion
@@ -67,7 +66,7 @@ namespace Indigo.Content.Data {
                 Config.Hex hex = GetAttr<Config.Hex>(member);
                 if (hex != null) {
                     // Uppercase hex with the attribute's prefix, e.g. 255 with the default prefix
-                    // becomes "0xFF", which ParseInt can read back only when it has 6 or 8 digits.
+                    // becomes "0xFF", which ParseInt reads back.
                     var str = hex.Prefix + ((int)obj).ToString("X");
                     return str;
                 }

@@ -13,12 +13,12 @@ namespace Indigo.Content.Data {
     /// </summary>
     public class IniConfig : Config {
 
-        private static Regex Section = new Regex(@"(?<=\[)(?<SectionName>[^\]]+)(?=\])");
+        private static Regex Section = new Regex(@"(?<=^\s*\[)(?<SectionName>[^\]]+)(?=\])");
         /// <summary>
         /// Requires exactly one whitespace on each side of "=", matching what Write emits; "a=b" is
         /// not recognised, and the key keeps no trailing space.
         /// </summary>
-        private static Regex KeyValue = new Regex(@"(?<Key>[^=]+)\s=\s(?<Value>.+)");
+        private static Regex KeyValue = new Regex(@"(?<Key>[^=]+)\s=\s(?<Value>.*)");
 
         protected internal override void Read(string filename) {
             var structure = new Dictionary<string, string>();
