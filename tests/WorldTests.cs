@@ -39,6 +39,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ComponentRemovedBeforeUpdateListsIsNeverAdded()
+        {
+            var entity = new Entity();
+            var probe = entity.AddComponent(new Probe());
+            entity.Components.Remove(probe);
+            entity.Components.UpdateLists();
+            Assert.Null(entity.GetComponent<Probe>());
+            Assert.Same(probe, new Entity().AddComponent(probe));  // free to join another
+        }
+
+        [Fact]
         public void MessagesRunEntityResponsesThenComponentsAndReachEveryEntity()
         {
             var w = new World();

@@ -163,9 +163,10 @@ namespace Indigo.Utils
                 foreach (var c in components)
                 {
                     component = c;
-                    if (component.Parent == null)
+                    // One still waiting to be added is only dropped from the queue.
+                    if (addList.Remove(component))
                     {
-                        addList.Remove(component);
+                        component.Parent = null;
                         continue;
                     }
 
