@@ -31,10 +31,10 @@ namespace Indigo.Graphics {
 			Width = texture.Width;
 			Height = texture.Height;
 
-			// One column per started 10 pixels: a 256-wide texture gives 26 columns about 9.85
-			// pixels wide.
-			TotalX = (int)Math.Ceiling(Width / 10.0f);
-			TotalY = (int)Math.Ceiling(Height / 10.0f);
+			// One column per started resX pixels: a 256-wide texture at the default 10 gives 26
+			// columns about 9.85 pixels wide.
+			TotalX = (int)Math.Ceiling(Width / resX);
+			TotalY = (int)Math.Ceiling(Height / resY);
 
 			vertexArray = new VertexArray(texture, VertexArray.Primitives.Triangles, TotalX * TotalY * 3);
 
