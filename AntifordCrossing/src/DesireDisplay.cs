@@ -17,7 +17,7 @@ namespace Antiford_Crossing
         /// </summary>
         public DesireDisplay() : base(new Graphic[] { })
         {
-            this.Sprite = this.Add<Spritemap>(new Spritemap(Library.GetTexture("images/oods.png"), 32, 32));
+            this.Sprite = this.Add<Spritemap>(new Spritemap(Library.GetTexture("images/goods.png"), 32, 32));
             Sprite.Add("wheat", FP.Frames(new int[] { 0 }), 1);
             Sprite.Add("wine", FP.Frames(new int[] { 1 }), 1);
             Sprite.Add("book", FP.Frames(new int[] { 2 }), 1);
