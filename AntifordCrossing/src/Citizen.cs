@@ -53,12 +53,12 @@ namespace Antiford_Crossing
         /// Picks a random good, ranks every supplier action producing it by inventory cost
         /// heuristic and requests a path to the best shop's door.
         /// </summary>
-        private void GetFlour()
+        private void SeekRandomGood()
         {
             String item = FP.Choose.Option(new string[]{"wheat", "wine", "book", "apple", "pear", "cash", "fish"});
             if (ID == 1)
                 FP.Log(item);
-            TownWorld world = (World as TownWorld);
+            TownWorld world = World as TownWorld;
             SupplyDb db = world.SupplyDatabase;
 
             // get the list of suppliers
@@ -78,7 +78,7 @@ namespace Antiford_Crossing
                     FP.Log(action);
                 var supplier = action.Parent;
                 // Targets a point 64 pixels below the door.
-                float x = (supplier.Place.myDoor.X), y = (supplier.Place.myDoor.Y + 64);
+                float x = supplier.Place.myDoor.X, y = supplier.Place.myDoor.Y + 64;
                 World.BroadcastMessage(Messages.GetPath, this, x, y);
 
                 OnMessage(DesireDisplay.Message.Change, item);
@@ -136,7 +136,7 @@ namespace Antiford_Crossing
             }
 
             // Reaching the end starts the next errand, so citizens keep cycling between shops.
-            GetFlour();
+            SeekRandomGood();
         }
 
         public enum Messages

@@ -42,8 +42,7 @@ namespace Antiford_Crossing
         public void EnterHouse()
         {
             // overWorld must be set before entering, or the call throws.
-            TownWorld currentWorld = (TownWorld)overWorld;
-            currentWorld.SwitchToWorld(Target);
+            overWorld.SwitchToWorld(Target);
         }
     }
 }

@@ -36,8 +36,7 @@ namespace Antiford_Crossing
             // walking up or down into it.
             if (Collide("Door", X, Y + move.Y) != null)
             {
-                var entityfound = Collide("Door", X, Y + move.Y);
-                Door door = (Door)entityfound;
+                Door door = (Door)Collide("Door", X, Y + move.Y);
                 door.EnterHouse();
             }
         }

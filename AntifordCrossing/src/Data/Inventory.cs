@@ -28,7 +28,7 @@ namespace Antiford_Crossing.Data
 
         public IEnumerator<string> Items()
         {
-            return ItemQuantities.Keys.GetEnumerator() as IEnumerator<string>;
+            return ItemQuantities.Keys.GetEnumerator();
         }
 
         /// <summary>

@@ -15,13 +15,13 @@ namespace Antiford_Crossing.Data
         /// Captures key and value; the value may contain letters, digits, spaces, commas and
         /// brackets.
         /// </summary>
-        static Regex ReadLine = new System.Text.RegularExpressions.Regex(@"(.+)\s*:\s+([\[\],\w\s]+)", System.Text.RegularExpressions.RegexOptions.Compiled);
+        static Regex ReadLine = new Regex(@"(.+)\s*:\s+([\[\],\w\s]+)", RegexOptions.Compiled);
         /// <summary>
         /// Matches "3x item" or "[1, 5]x item", capturing amount and name.
         /// </summary>
-        static Regex InputOutput = new System.Text.RegularExpressions.Regex(@"((?:\d+)|(?:\[(?:\d+), (?:\d+)\]))x\s(.+)", System.Text.RegularExpressions.RegexOptions.Compiled);
-        static Regex RewardRange = new System.Text.RegularExpressions.Regex(@"\[(\d+), (\d+)\]", System.Text.RegularExpressions.RegexOptions.Compiled);
-        static Regex Cost = new System.Text.RegularExpressions.Regex(@"(\d+)", System.Text.RegularExpressions.RegexOptions.Compiled);
+        static Regex InputOutput = new Regex(@"((?:\d+)|(?:\[(?:\d+), (?:\d+)\]))x\s(.+)", RegexOptions.Compiled);
+        static Regex RewardRange = new Regex(@"\[(\d+), (\d+)\]", RegexOptions.Compiled);
+        static Regex Cost = new Regex(@"(\d+)", RegexOptions.Compiled);
 
         public Place Place;
 
