@@ -22,8 +22,8 @@ namespace Indigo.Inputs {
 
 		static GamepadManager() {
 			// Empty handlers keep raising the events safe with no subscribers.
-			Connected += (int param0) => { };
-			Disconnected += (int param0) => { };
+			Connected += (int joystickID) => { };
+			Disconnected += (int joystickID) => { };
 
 			// Slots 0 to 3 exist from the start and are never replaced.
 			for (int i = 0; i < MaxJoysticks; i++) {

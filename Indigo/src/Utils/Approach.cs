@@ -77,10 +77,10 @@ namespace Indigo.Utils
             // A zero vector is left as it is, because dividing by its zero length would give NaN.
             if (x == 0 && y == 0) return;
 
-            var kevin = (float)Math.Sqrt(x * x + y * y);
-            var kevin2 = (1f / kevin);
-            x = x * kevin2;
-            y = y * kevin2;
+            var length = (float)Math.Sqrt(x * x + y * y);
+            var inverseLength = 1f / length;
+            x = x * inverseLength;
+            y = y * inverseLength;
         }
     }
 }

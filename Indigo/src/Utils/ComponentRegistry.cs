@@ -152,7 +152,6 @@ namespace Indigo.Utils
         public void UpdateLists()
         {
             List<Component> components;
-            Component component;
             // Added() and Removed() callbacks may queue more changes. Each queue is copied and
             // cleared before it is walked, and the loop repeats until it is empty. Removals run
             // before additions.
@@ -160,9 +159,8 @@ namespace Indigo.Utils
             {
                 components = new List<Component>(removeList);
                 removeList.Clear();
-                foreach (var c in components)
+                foreach (var component in components)
                 {
-                    component = c;
                     // One still waiting to be added is only dropped from the queue.
                     if (addList.Remove(component))
                     {
@@ -183,9 +181,8 @@ namespace Indigo.Utils
             {
                 components = new List<Component>(addList);
                 addList.Clear();
-                foreach (var c in components)
+                foreach (var component in components)
                 {
-                    component = c;
                     // Added() runs before the component joins allComponents and the type-specific
                     // lists.
                     component.Added();
@@ -201,7 +198,7 @@ namespace Indigo.Utils
                 component.RenderDebug();
         }
 
-        public void MaskRenderDebug(Indigo.Graphics.Lines lines)
+        public void MaskRenderDebug(Lines lines)
         {
             foreach (var mask in masks)
                 mask.RenderDebug(lines);
@@ -210,8 +207,8 @@ namespace Indigo.Utils
         private void AddSpecialized(Component component)
         {
             // A component that is both a Graphic and a Mask goes into both lists.
-            if (component is Indigo.Graphics.Graphic)
-                graphics.Add(component as Indigo.Graphics.Graphic);
+            if (component is Graphic)
+                graphics.Add(component as Graphic);
 
             if (component is Mask)
             {
@@ -233,8 +230,8 @@ namespace Indigo.Utils
 
         private void RemoveSpecialized(Component component)
         {
-            if (component is Indigo.Graphics.Graphic)
-                graphics.Remove(component as Indigo.Graphics.Graphic);
+            if (component is Graphic)
+                graphics.Remove(component as Graphic);
 
             if (component is Mask)
             {

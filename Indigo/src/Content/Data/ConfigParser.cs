@@ -67,8 +67,7 @@ namespace Indigo.Content.Data {
                 if (hex != null) {
                     // Uppercase hex with the attribute's prefix, e.g. 255 with the default prefix
                     // becomes "0xFF", which ParseInt reads back.
-                    var str = hex.Prefix + ((int)obj).ToString("X");
-                    return str;
+                    return hex.Prefix + ((int)obj).ToString("X");
                 }
             }
             if (obj is Enum)
@@ -98,8 +97,7 @@ namespace Indigo.Content.Data {
         }
 
         private static object ParseInt(string value) {
-            var isHex = HexInt.IsMatch(value);
-            if (isHex) {
+            if (HexInt.IsMatch(value)) {
                 // Group 1 drops the "#" or "0x" prefix, which Int32.Parse with HexNumber would
                 // otherwise reject.
                 var hexValue = HexInt.Match(value).Groups[1].Value;

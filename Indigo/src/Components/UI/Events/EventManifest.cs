@@ -219,10 +219,7 @@ namespace Indigo.Components.UI.Events
 		private void Recycle<TEvent>(List<TEvent> events) where TEvent : Event
 		{
 			for(var i = 0; i < events.Count; i++)
-			{
-				TEvent ev = events[i];
-				ev.Dispose();
-			}
+				events[i].Dispose();
 			events.Clear();
 		}
 	}
