@@ -43,7 +43,7 @@ namespace Antiford_Crossing
             door.overWorld = overWorld;
             // The player appears 20 pixels above the door so it is not standing on it and sent
             // straight back.
-            Player player = this.Add<Player>(new Player() { X = door.X, Y = door.Y - 20 });
+            this.Add<Player>(new Player() { X = door.X, Y = door.Y - 20 });
 
             this.AddList(BuildingEntities);
         }

@@ -71,7 +71,7 @@ namespace Antiford_Crossing
             }
 
             // The player starts at the centre of the screen, not at a spot taken from the map.
-            Player player = this.Add<Player>(new Player { X = FP.HalfWidth, Y = FP.HalfHeight });
+            this.Add<Player>(new Player { X = FP.HalfWidth, Y = FP.HalfHeight });
 			
 			this.AddList(FenEntities);
         }
